@@ -9,8 +9,9 @@ namespace Example
     {
         private static string Texto(object valor)
         {
+            if (valor == null) return "null";
+            if (valor is DBNull) return "DBNull";
             object[] arreglo = valor as object[];
-            if (valor == null || valor is DBNull) return valor == null ? "null" : "DBNull";
             if (arreglo == null) return valor.ToString();
             string[] textos = new string[arreglo.Length];
             for (int i = 0; i < arreglo.Length; i++) textos[i] = Texto(arreglo[i]);

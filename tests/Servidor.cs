@@ -84,12 +84,21 @@ namespace KSlConetBD.Tests
         }
 
         /// <summary>
+        /// A KSlConet whose channel goes to this server, not yet logged in.
+        /// </summary>
+        public KSlConet Nueva()
+        {
+            KSlConet conexion = new KSlConet();
+            conexion.Set_Appserver("localhost", Puerto);
+            return conexion;
+        }
+
+        /// <summary>
         /// A KSlConet as the client uses it: Set_Appserver, then ProgramLogin.
         /// </summary>
         public KSlConet Conectar()
         {
-            KSlConet conexion = new KSlConet();
-            conexion.Set_Appserver("localhost", Puerto);
+            KSlConet conexion = Nueva();
             object salida;
             string error;
             Assert.Equal(0, conexion.ProgramLogin(new object[] { Usuario, Clave }, out salida, out error));

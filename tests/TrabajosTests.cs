@@ -29,8 +29,7 @@ namespace KSlConetBD.Tests
         [Fact]
         public void ProgramLogin()
         {
-            KSlConet otra = new KSlConet();
-            otra.Set_Appserver("localhost", servidor.Puerto);
+            KSlConet otra = servidor.Nueva();
             object salida;
             string error;
             Assert.Equal(0, otra.ProgramLogin(new object[] { Servidor.Usuario, Servidor.Clave }, out salida, out error));
@@ -158,8 +157,7 @@ namespace KSlConetBD.Tests
         [Fact]
         public void RefusedLoginAndCallBeforeLogin()
         {
-            KSlConet otra = new KSlConet();
-            otra.Set_Appserver("localhost", servidor.Puerto);
+            KSlConet otra = servidor.Nueva();
             object salida;
             string error;
             Assert.Equal(1, otra.ProgramLogin(new object[] { Servidor.Usuario, "otra" }, out salida, out error));

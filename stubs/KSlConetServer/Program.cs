@@ -68,11 +68,9 @@ namespace KSlConetServer
             {
                 if (!Paquetes.TryGetValue(ProviderName, out lista))
                     throw new FaultException("El proveedor " + ProviderName + " no tiene registros");
-                lista = new List<object>(lista);
+                RecsOut = Count >= 0 && Count < lista.Count ? Count : lista.Count;
+                return lista.GetRange(0, RecsOut).ToArray();
             }
-            if (Count >= 0 && Count < lista.Count) lista.RemoveRange(Count, lista.Count - Count);
-            RecsOut = lista.Count;
-            return lista.ToArray();
         }
 
         public object AS_DataRequest(string ProviderName, object[] Data)
@@ -86,7 +84,7 @@ namespace KSlConetServer
             Recibido("AS_GetProviderNames");
             lock (Paquetes)
             {
-                return String.Join(",", new List<string>(Paquetes.Keys).ToArray());
+                return String.Join(",", Paquetes.Keys);
             }
         }
 
