@@ -24,7 +24,7 @@ namespace KSlConetBD
         private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         /// <summary>
         /// A new channel is made on every Set_Appserver and every reconnect. The previous channel
-        /// is not closed here.
+        /// is closed, or aborted, first.
         /// </summary>
         private ServiceReference.IKSlConetWCF com;
         private Object g_data_in;
@@ -64,7 +64,21 @@ namespace KSlConetBD
             this.g_valueA = valueA;
             this.g_valueB = valueB;
             // Only the Channel of the wrapper is kept. Dispose closes or aborts it through
-            // IClientChannel.
+            // IClientChannel. The previous one is released that way before it is replaced, so
+            // that the server ends its session, and aborted when a lost connection fails the
+            // close.
+            try
+            {
+                Dispose();
+            }
+            catch (CommunicationException)
+            {
+                ((IClientChannel)this.com).Abort();
+            }
+            catch (TimeoutException)
+            {
+                ((IClientChannel)this.com).Abort();
+            }
             com = new ServiceWrapper<KSlConetBD.ServiceReference.IKSlConetWCF>(valueA, valueB).Channel; ;
         }
 

@@ -35,6 +35,14 @@ namespace KSlConetBD.Tests
             Assert.Equal(0, otra.ProgramLogin(new object[] { Servidor.Usuario, Servidor.Clave }, out salida, out error));
             Assert.Equal(new object[] { Servidor.Usuario }, salida);
             Assert.Equal("", error);
+            // Set_Appserver again, more often than the stand-in holds sessions: each call releases
+            // the previous channel and its session.
+            for (int i = 0; i < 10; i++)
+            {
+                otra.Set_Appserver("localhost", servidor.Puerto);
+                Assert.Equal(0, otra.ProgramLogin(new object[] { Servidor.Usuario, Servidor.Clave }, out salida, out error));
+                Assert.Equal("", error);
+            }
             otra.Dispose();
         }
 
