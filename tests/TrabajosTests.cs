@@ -35,15 +35,23 @@ namespace KSlConetBD.Tests
             Assert.Equal(0, otra.ProgramLogin(new object[] { Servidor.Usuario, Servidor.Clave }, out salida, out error));
             Assert.Equal(new object[] { Servidor.Usuario }, salida);
             Assert.Equal("", error);
-            // Set_Appserver again, more often than the stand-in holds sessions: each call releases
-            // the previous channel and its session.
-            for (int i = 0; i < 10; i++)
+            otra.Dispose();
+        }
+
+        [Fact]
+        public void Set_AppserverAgainEndsThePreviousSession()
+        {
+            // A stand-in of its own, so that its lines tell of this test's sessions alone.
+            using (Servidor propio = new Servidor())
             {
-                otra.Set_Appserver("localhost", servidor.Puerto);
+                KSlConet otra = propio.Conectar();
+                otra.Set_Appserver("localhost", propio.Puerto);
+                propio.EsperarLinea("Fin de sesion");
+                object salida;
+                string error;
                 Assert.Equal(0, otra.ProgramLogin(new object[] { Servidor.Usuario, Servidor.Clave }, out salida, out error));
                 Assert.Equal("", error);
             }
-            otra.Dispose();
         }
 
         [Fact]

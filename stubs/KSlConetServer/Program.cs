@@ -19,7 +19,7 @@ namespace KSlConetServer
     /// server was started with may make the other calls.
     /// </summary>
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
-    public class KSlConetWCF : IKSlConetWCF
+    public class KSlConetWCF : IKSlConetWCF, IDisposable
     {
         public static string Usuario;
         public static string Clave;
@@ -46,6 +46,14 @@ namespace KSlConetServer
             string[] textos = new string[arreglo.Length];
             for (int i = 0; i < arreglo.Length; i++) textos[i] = Texto(arreglo[i]);
             return "{" + String.Join(", ", textos) + "}";
+        }
+
+        /// <summary>
+        /// Called when the session ends.
+        /// </summary>
+        public void Dispose()
+        {
+            Console.WriteLine("Fin de sesion");
         }
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
