@@ -2,7 +2,6 @@ using System;
 using System.ServiceModel;
 using System.Runtime.InteropServices;
 using KactusDiscovery;
-using System.ServiceModel.Description;
 
 namespace KSlConetBD
 {
@@ -79,7 +78,7 @@ namespace KSlConetBD
             {
                 ((IClientChannel)this.com).Abort();
             }
-            com = new ServiceWrapper<KSlConetBD.ServiceReference.IKSlConetWCF>(valueA, valueB).Channel; ;
+            com = new ServiceWrapper<ServiceReference.IKSlConetWCF>(valueA, valueB).Channel;
         }
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
