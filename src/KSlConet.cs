@@ -53,7 +53,7 @@ namespace KSlConetBD
             // failure itself.
             if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
-                throw new System.Runtime.InteropServices.COMException(g_Txterror);
+                throw new COMException(g_Txterror);
             } 
         }
 
@@ -137,7 +137,7 @@ namespace KSlConetBD
 
             // The contract takes object[], so a single non-array value is wrapped. For example, ""
             // becomes an array holding that one element.
-            if ( (Params is object[])  && (!(Params is System.DBNull)) )
+            if (Params is object[])
                 m_Params = (object[])Params;
             else
             {
@@ -508,8 +508,7 @@ namespace KSlConetBD
                 // A DBNull or non-array input throws InvalidCastException, which the last handler
                 // wraps.
                 object[] datIn = (Object[])pDataIN;
-                int iRes = this.com.GenerarRMT(datIn);
-                return iRes;
+                return this.com.GenerarRMT(datIn);
             }
             catch (FaultException ex)
             {
